@@ -1,0 +1,7 @@
+using Xamarin.Forms;
+using  MelbeRen;
+using MelbeRen.Models;
+
+namespace MelbeRen
+{
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using MelbeRen.Models;
+
+namespace MelbeRen
+{
+	/// <summary>
+	/// Has an empty constructor and no members.
+	/// </summary>
+	public class ImageDataase{
+		public ImageDataase(){
+
+		}
+	}
+}

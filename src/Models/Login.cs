@@ -1,0 +1,13 @@
+namespace MelbeRen.Models
+{
+	public class Login
+	{
+		public Login()
+		{
+		}
+
+		public string access_token { get; set; }
+		public string token_type { get; set; }
+		public int expires_in { get; set; }
+	}
+}
