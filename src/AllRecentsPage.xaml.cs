@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using XLabs.Ioc;
 using XLabs.Platform.Device;
 using FFImageLoading.Forms;
-using XLabs.Platform.Services.Email;
 using MelbeRen.Models;
 using Newtonsoft.Json;
 using MelbeRen.Globalization;

@@ -4,4 +4,7 @@ using MelbeRen.Models;
 
 namespace MelbeRen
 {
+	public class CustomSwitchCell : SwitchCell
+	{
+	}
 }

@@ -3,8 +3,6 @@ using Xamarin.Forms;
 using XLabs.Ioc;
 using XLabs.Platform.Device;
 using FFImageLoading.Forms;
-using XLabs.Platform.Services.Email;
-using XLabs.Platform.Services.IO;
 using MelbeRen.Models;
 using Newtonsoft.Json;
 using MelbeRen.Globalization;

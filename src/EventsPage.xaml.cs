@@ -8,7 +8,6 @@ using XLabs.Ioc;
 using XLabs.Platform.Device;
 using FFImageLoading.Forms;
 using System.Windows.Input;
-using XLabs.Platform.Services.Media;
 using XLabs;
 using Plugin.Settings;
 using Plugin.Settings.Abstractions;

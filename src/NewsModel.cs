@@ -22,5 +22,6 @@ namespace MelbeRen
     {
         public string status { get; set; }
         public string message { get; set; }
+        public string error_description { get; set; }
     }
 }

@@ -11,7 +11,6 @@ using XLabs;
 using Newtonsoft;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using System.Threading.Tasks;
 using MelbeRen.Globalization;
 using XLabs.Ioc;

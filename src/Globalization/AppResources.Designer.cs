@@ -424,5 +424,1265 @@ namespace MelbeRen.Globalization {
                 return ResourceManager.GetString("PointsListBooth", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Events.
+        /// </summary>
+        public static string EventsTabLabel {
+            get {
+                return ResourceManager.GetString("EventsTabLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Resources.
+        /// </summary>
+        public static string ResourcesTabLabel {
+            get {
+                return ResourceManager.GetString("ResourcesTabLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Info.
+        /// </summary>
+        public static string InfoTabLabel {
+            get {
+                return ResourceManager.GetString("InfoTabLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Gallery.
+        /// </summary>
+        public static string GalleryTabLabel {
+            get {
+                return ResourceManager.GetString("GalleryTabLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recent events.
+        /// </summary>
+        public static string RecentsLabel {
+            get {
+                return ResourceManager.GetString("RecentsLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to See all.
+        /// </summary>
+        public static string SeeAllLabel {
+            get {
+                return ResourceManager.GetString("SeeAllLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Register.
+        /// </summary>
+        public static string RegisterEvent {
+            get {
+                return ResourceManager.GetString("RegisterEvent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Registration.
+        /// </summary>
+        public static string EventRegistration {
+            get {
+                return ResourceManager.GetString("EventRegistration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You are registered for this event..
+        /// </summary>
+        public static string EventRegisteredSuccess {
+            get {
+                return ResourceManager.GetString("EventRegisteredSuccess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Registration failed.
+        /// </summary>
+        public static string EventRegistrationError {
+            get {
+                return ResourceManager.GetString("EventRegistrationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter at least one name..
+        /// </summary>
+        public static string EventRegistrationErrorNoContacts {
+            get {
+                return ResourceManager.GetString("EventRegistrationErrorNoContacts", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        public static string OK {
+            get {
+                return ResourceManager.GetString("OK", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login failed.
+        /// </summary>
+        public static string LoginFailed {
+            get {
+                return ResourceManager.GetString("LoginFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Retry.
+        /// </summary>
+        public static string LoginRetry {
+            get {
+                return ResourceManager.GetString("LoginRetry", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Missing input.
+        /// </summary>
+        public static string LoginValidationError {
+            get {
+                return ResourceManager.GetString("LoginValidationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Please enter user name and password..
+        /// </summary>
+        public static string LoginValidationErrorMessage {
+            get {
+                return ResourceManager.GetString("LoginValidationErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to News.
+        /// </summary>
+        public static string NewsUpdateAvailable {
+            get {
+                return ResourceManager.GetString("NewsUpdateAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New news is available..
+        /// </summary>
+        public static string NewsUpdateAvailableMessage {
+            get {
+                return ResourceManager.GetString("NewsUpdateAvailableMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reservation.
+        /// </summary>
+        public static string Reservation {
+            get {
+                return ResourceManager.GetString("Reservation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select week.
+        /// </summary>
+        public static string SelectWeek {
+            get {
+                return ResourceManager.GetString("SelectWeek", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Week.
+        /// </summary>
+        public static string WeekLabel {
+            get {
+                return ResourceManager.GetString("WeekLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Closed.
+        /// </summary>
+        public static string RegistrationClosed {
+            get {
+                return ResourceManager.GetString("RegistrationClosed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Registered.
+        /// </summary>
+        public static string RegistrationDone {
+            get {
+                return ResourceManager.GetString("RegistrationDone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Register.
+        /// </summary>
+        public static string RegistrationOpen {
+            get {
+                return ResourceManager.GetString("RegistrationOpen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Past.
+        /// </summary>
+        public static string RegistrationPast {
+            get {
+                return ResourceManager.GetString("RegistrationPast", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to + Add contact.
+        /// </summary>
+        public static string AddContactLabel {
+            get {
+                return ResourceManager.GetString("AddContactLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        public static string ContactNameLabel {
+            get {
+                return ResourceManager.GetString("ContactNameLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete.
+        /// </summary>
+        public static string DeleteLabel {
+            get {
+                return ResourceManager.GetString("DeleteLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Comment.
+        /// </summary>
+        public static string CommentsLabel {
+            get {
+                return ResourceManager.GetString("CommentsLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Close.
+        /// </summary>
+        public static string CloseLabel {
+            get {
+                return ResourceManager.GetString("CloseLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Vision.
+        /// </summary>
+        public static string InfoVision {
+            get {
+                return ResourceManager.GetString("InfoVision", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Team.
+        /// </summary>
+        public static string InfoTeam {
+            get {
+                return ResourceManager.GetString("InfoTeam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Balance.
+        /// </summary>
+        public static string InfoBalance {
+            get {
+                return ResourceManager.GetString("InfoBalance", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Indoor.
+        /// </summary>
+        public static string InfoInfraIndoor {
+            get {
+                return ResourceManager.GetString("InfoInfraIndoor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Our vision.
+        /// </summary>
+        public static string visionTitleLabel {
+            get {
+                return ResourceManager.GetString("visionTitleLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Healthy staff in a healthy company..
+        /// </summary>
+        public static string visionText1Label {
+            get {
+                return ResourceManager.GetString("visionText1Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Our aims.
+        /// </summary>
+        public static string visionAimTitleLabel {
+            get {
+                return ResourceManager.GetString("visionAimTitleLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Keep everyone healthy.
+        /// </summary>
+        public static string visionAimText2Pt1Label {
+            get {
+                return ResourceManager.GetString("visionAimText2Pt1Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prevent stress.
+        /// </summary>
+        public static string visionAimText2Pt2Label {
+            get {
+                return ResourceManager.GetString("visionAimText2Pt2Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Move more.
+        /// </summary>
+        public static string visionAimText2Pt3Label {
+            get {
+                return ResourceManager.GetString("visionAimText2Pt3Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Eat well.
+        /// </summary>
+        public static string visionAimText2Pt4Label {
+            get {
+                return ResourceManager.GetString("visionAimText2Pt4Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Work together.
+        /// </summary>
+        public static string visionAimText2Pt5Label {
+            get {
+                return ResourceManager.GetString("visionAimText2Pt5Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enjoy work.
+        /// </summary>
+        public static string visionAimText2Pt6Label {
+            get {
+                return ResourceManager.GetString("visionAimText2Pt6Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to What we offer.
+        /// </summary>
+        public static string visionOffersTitleLabel {
+            get {
+                return ResourceManager.GetString("visionOffersTitleLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sports courses.
+        /// </summary>
+        public static string visionOffersPt1Label {
+            get {
+                return ResourceManager.GetString("visionOffersPt1Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Health checks.
+        /// </summary>
+        public static string visionOffersPt2Label {
+            get {
+                return ResourceManager.GetString("visionOffersPt2Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Massages.
+        /// </summary>
+        public static string visionOffersPt3Label {
+            get {
+                return ResourceManager.GetString("visionOffersPt3Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Talks and workshops.
+        /// </summary>
+        public static string visionOffersPt4Label {
+            get {
+                return ResourceManager.GetString("visionOffersPt4Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Outdoor events.
+        /// </summary>
+        public static string visionOffersPt5Label {
+            get {
+                return ResourceManager.GetString("visionOffersPt5Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fitness studio.
+        /// </summary>
+        public static string visionOffersPt6Label {
+            get {
+                return ResourceManager.GetString("visionOffersPt6Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Read more in our magazine..
+        /// </summary>
+        public static string visionMgzLabel {
+            get {
+                return ResourceManager.GetString("visionMgzLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open the magazine.
+        /// </summary>
+        public static string visionMgzLinkLbl {
+            get {
+                return ResourceManager.GetString("visionMgzLinkLbl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/magazine/.
+        /// </summary>
+        public static string visionMgzLink {
+            get {
+                return ResourceManager.GetString("visionMgzLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Our team.
+        /// </summary>
+        public static string teamTitleLabel {
+            get {
+                return ResourceManager.GetString("teamTitleLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Head of the health programme..
+        /// </summary>
+        public static string teamText1Pt1Label {
+            get {
+                return ResourceManager.GetString("teamText1Pt1Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Plans courses and events..
+        /// </summary>
+        public static string teamText1Pt2Label {
+            get {
+                return ResourceManager.GetString("teamText1Pt2Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Contact:.
+        /// </summary>
+        public static string teamText1Pt3Label {
+            get {
+                return ResourceManager.GetString("teamText1Pt3Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sports scientist..
+        /// </summary>
+        public static string teamText2Pt1Label {
+            get {
+                return ResourceManager.GetString("teamText2Pt1Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Runs the fitness studio..
+        /// </summary>
+        public static string teamText2Pt2Label {
+            get {
+                return ResourceManager.GetString("teamText2Pt2Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Gives training plans..
+        /// </summary>
+        public static string teamText2Pt3Label {
+            get {
+                return ResourceManager.GetString("teamText2Pt3Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Leads the running group..
+        /// </summary>
+        public static string teamText2Pt4Label {
+            get {
+                return ResourceManager.GetString("teamText2Pt4Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Office hours on request..
+        /// </summary>
+        public static string teamText2Pt5Label {
+            get {
+                return ResourceManager.GetString("teamText2Pt5Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Contact:.
+        /// </summary>
+        public static string teamText2Pt6Label {
+            get {
+                return ResourceManager.GetString("teamText2Pt6Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Company doctor..
+        /// </summary>
+        public static string teamText3Pt1Label {
+            get {
+                return ResourceManager.GetString("teamText3Pt1Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Health checks and vaccinations..
+        /// </summary>
+        public static string teamText3Pt2Label {
+            get {
+                return ResourceManager.GetString("teamText3Pt2Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Advice in confidence..
+        /// </summary>
+        public static string teamText3Pt3Label {
+            get {
+                return ResourceManager.GetString("teamText3Pt3Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Appointments by phone or mail..
+        /// </summary>
+        public static string teamText3Pt4Label {
+            get {
+                return ResourceManager.GetString("teamText3Pt4Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Work-life balance.
+        /// </summary>
+        public static string balanceTitle1 {
+            get {
+                return ResourceManager.GetString("balanceTitle1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Balance keeps you well..
+        /// </summary>
+        public static string balanceText1 {
+            get {
+                return ResourceManager.GetString("balanceText1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stress.
+        /// </summary>
+        public static string balanceTitle2 {
+            get {
+                return ResourceManager.GetString("balanceTitle2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Some stress is normal..
+        /// </summary>
+        public static string balanceText2Pt1 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Too much makes you ill..
+        /// </summary>
+        public static string balanceText2Pt2 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Watch for these signs:.
+        /// </summary>
+        public static string balanceText2Pt3 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Poor sleep.
+        /// </summary>
+        public static string balanceText2Pt4 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tiredness.
+        /// </summary>
+        public static string balanceText2Pt5 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Irritability.
+        /// </summary>
+        public static string balanceText2Pt6 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt6", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Talk to us early..
+        /// </summary>
+        public static string balanceText2Pt7 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt7", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to We help in confidence..
+        /// </summary>
+        public static string balanceText2Pt8 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt8", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Your feedback helps us:.
+        /// </summary>
+        public static string balanceText2Pt9 {
+            get {
+                return ResourceManager.GetString("balanceText2Pt9", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tips.
+        /// </summary>
+        public static string balanceTitle3 {
+            get {
+                return ResourceManager.GetString("balanceTitle3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Take breaks.
+        /// </summary>
+        public static string balanceText3Pt1 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Move every day.
+        /// </summary>
+        public static string balanceText3Pt2 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sleep enough.
+        /// </summary>
+        public static string balanceText3Pt3 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Drink water.
+        /// </summary>
+        public static string balanceText3Pt4 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Meet friends.
+        /// </summary>
+        public static string balanceText3Pt5 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Switch off after work.
+        /// </summary>
+        public static string balanceText3Pt6 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt6", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Say no sometimes.
+        /// </summary>
+        public static string balanceText3Pt7 {
+            get {
+                return ResourceManager.GetString("balanceText3Pt7", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Test yourself.
+        /// </summary>
+        public static string balanceTitle4 {
+            get {
+                return ResourceManager.GetString("balanceTitle4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Two short online tests:.
+        /// </summary>
+        public static string balanceText4 {
+            get {
+                return ResourceManager.GetString("balanceText4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Burnout test.
+        /// </summary>
+        public static string balanceOnlineTestLink1 {
+            get {
+                return ResourceManager.GetString("balanceOnlineTestLink1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stress test.
+        /// </summary>
+        public static string balanceOnlineTestLink2 {
+            get {
+                return ResourceManager.GetString("balanceOnlineTestLink2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Counselling.
+        /// </summary>
+        public static string balanceTitle5 {
+            get {
+                return ResourceManager.GetString("balanceTitle5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Free counselling for staff.
+        /// </summary>
+        public static string balanceText5 {
+            get {
+                return ResourceManager.GetString("balanceText5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/counselling/.
+        /// </summary>
+        public static string balanceText5Link {
+            get {
+                return ResourceManager.GetString("balanceText5Link", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Running group.
+        /// </summary>
+        public static string outdoorTitle1 {
+            get {
+                return ResourceManager.GetString("outdoorTitle1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Every Tuesday after work..
+        /// </summary>
+        public static string outdoorText1 {
+            get {
+                return ResourceManager.GetString("outdoorText1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cycling.
+        /// </summary>
+        public static string outdoorTitle2 {
+            get {
+                return ResourceManager.GetString("outdoorTitle2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Ride to work..
+        /// </summary>
+        public static string outdoorText2 {
+            get {
+                return ResourceManager.GetString("outdoorText2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hiking.
+        /// </summary>
+        public static string outdoorTitle3 {
+            get {
+                return ResourceManager.GetString("outdoorTitle3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hikes in spring and autumn..
+        /// </summary>
+        public static string outdoorText3 {
+            get {
+                return ResourceManager.GetString("outdoorText3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skiing.
+        /// </summary>
+        public static string outdoorTitle4 {
+            get {
+                return ResourceManager.GetString("outdoorTitle4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A ski day in winter..
+        /// </summary>
+        public static string outdoorText4 {
+            get {
+                return ResourceManager.GetString("outdoorText4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Football.
+        /// </summary>
+        public static string outdoorTitle5 {
+            get {
+                return ResourceManager.GetString("outdoorTitle5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The company team trains weekly..
+        /// </summary>
+        public static string outdoorText5 {
+            get {
+                return ResourceManager.GetString("outdoorText5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Summer party.
+        /// </summary>
+        public static string outdoorTitle6 {
+            get {
+                return ResourceManager.GetString("outdoorTitle6", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Once a year for everyone..
+        /// </summary>
+        public static string outdoorText6 {
+            get {
+                return ResourceManager.GetString("outdoorText6", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Site.
+        /// </summary>
+        public static string indoorTitle1 {
+            get {
+                return ResourceManager.GetString("indoorTitle1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Where to find us:.
+        /// </summary>
+        public static string indoorText1 {
+            get {
+                return ResourceManager.GetString("indoorText1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Site plan.
+        /// </summary>
+        public static string indoorText1Link1 {
+            get {
+                return ResourceManager.GetString("indoorText1Link1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Massage room.
+        /// </summary>
+        public static string indoorText1Link2 {
+            get {
+                return ResourceManager.GetString("indoorText1Link2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fitness studio.
+        /// </summary>
+        public static string indoorTitle2 {
+            get {
+                return ResourceManager.GetString("indoorTitle2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Opening hours.
+        /// </summary>
+        public static string indoorText2Pt1 {
+            get {
+                return ResourceManager.GetString("indoorText2Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rules.
+        /// </summary>
+        public static string indoorText2Pt2 {
+            get {
+                return ResourceManager.GetString("indoorText2Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/fitness/rules/.
+        /// </summary>
+        public static string indoorText2Pt2Uri {
+            get {
+                return ResourceManager.GetString("indoorText2Pt2Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Training plans.
+        /// </summary>
+        public static string indoorText2Pt3 {
+            get {
+                return ResourceManager.GetString("indoorText2Pt3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/fitness/plans/.
+        /// </summary>
+        public static string indoorText2Pt3Uri {
+            get {
+                return ResourceManager.GetString("indoorText2Pt3Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Courses.
+        /// </summary>
+        public static string indoorTitle3 {
+            get {
+                return ResourceManager.GetString("indoorTitle3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Course programme.
+        /// </summary>
+        public static string indoorText3Pt1 {
+            get {
+                return ResourceManager.GetString("indoorText3Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/courses/.
+        /// </summary>
+        public static string indoorText3Pt1Uri {
+            get {
+                return ResourceManager.GetString("indoorText3Pt1Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign up.
+        /// </summary>
+        public static string indoorText3Pt2 {
+            get {
+                return ResourceManager.GetString("indoorText3Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/courses/signup/.
+        /// </summary>
+        public static string indoorText3Pt2Uri {
+            get {
+                return ResourceManager.GetString("indoorText3Pt2Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Massage.
+        /// </summary>
+        public static string indoorTitle4 {
+            get {
+                return ResourceManager.GetString("indoorTitle4", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Prices.
+        /// </summary>
+        public static string indoorText4Pt1 {
+            get {
+                return ResourceManager.GetString("indoorText4Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/massage/prices/.
+        /// </summary>
+        public static string indoorText4Pt1Uri {
+            get {
+                return ResourceManager.GetString("indoorText4Pt1Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Book a massage.
+        /// </summary>
+        public static string indoorText4Pt2 {
+            get {
+                return ResourceManager.GetString("indoorText4Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/massage/booking/.
+        /// </summary>
+        public static string indoorText4Pt2Uri {
+            get {
+                return ResourceManager.GetString("indoorText4Pt2Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Therapists.
+        /// </summary>
+        public static string indoorText4Pt3 {
+            get {
+                return ResourceManager.GetString("indoorText4Pt3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/massage/therapists/.
+        /// </summary>
+        public static string indoorText4Pt3Uri {
+            get {
+                return ResourceManager.GetString("indoorText4Pt3Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Canteen.
+        /// </summary>
+        public static string indoorTitle5 {
+            get {
+                return ResourceManager.GetString("indoorTitle5", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/canteen/prices/.
+        /// </summary>
+        public static string indoorText5Pt1Uri {
+            get {
+                return ResourceManager.GetString("indoorText5Pt1Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Menu.
+        /// </summary>
+        public static string indoorText5Pt2 {
+            get {
+                return ResourceManager.GetString("indoorText5Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/canteen/menu/.
+        /// </summary>
+        public static string indoorText5Pt2Uri {
+            get {
+                return ResourceManager.GetString("indoorText5Pt2Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Opening hours.
+        /// </summary>
+        public static string indoorText5Pt3 {
+            get {
+                return ResourceManager.GetString("indoorText5Pt3", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to http://intranet.company.example/en/canteen/hours/.
+        /// </summary>
+        public static string indoorText5Pt3Uri {
+            get {
+                return ResourceManager.GetString("indoorText5Pt3Uri", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quiet room.
+        /// </summary>
+        public static string indoorTitle6 {
+            get {
+                return ResourceManager.GetString("indoorTitle6", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Building 1, ground floor..
+        /// </summary>
+        public static string indoorText6Pt1 {
+            get {
+                return ResourceManager.GetString("indoorText6Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Showers.
+        /// </summary>
+        public static string indoorTitle7 {
+            get {
+                return ResourceManager.GetString("indoorTitle7", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Showers and changing rooms:.
+        /// </summary>
+        public static string indoorText7Pt1 {
+            get {
+                return ResourceManager.GetString("indoorText7Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Building 1.
+        /// </summary>
+        public static string indoorText7Pt2 {
+            get {
+                return ResourceManager.GetString("indoorText7Pt2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Building 9.
+        /// </summary>
+        public static string indoorText7Pt3 {
+            get {
+                return ResourceManager.GetString("indoorText7Pt3", resourceCulture);
+            }
+        }
     }
 }

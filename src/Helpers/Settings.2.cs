@@ -10,17 +10,8 @@ namespace MelbeRen.Helpers
     /// of your client applications. All settings are laid out the same exact way with getters
     /// and setters. 
     /// </summary>
-    public static class Settings
+    public static partial class Settings
     {
-        /// <summary>
-        /// Clears only the stored username; first name, last name, points, banner and calendar keep
-        /// their stored values.
-        /// </summary>
-        public static void RemoveLoginCredentials()
-        {
-            Username = string.Empty;
-        }
-
         /// <summary>
         /// Stores today's date at midnight as text in the current culture's format, so reading it
         /// back needs that same culture to parse.
@@ -96,16 +87,5 @@ namespace MelbeRen.Helpers
             get { return CrossSettings.Current.GetValueOrDefault(PointsKey, PointsDefault); }
             set { CrossSettings.Current.AddOrUpdateValue(PointsKey, value); }
         }
-
-        /// <summary>
-        /// The settings page writes "1" or "0" here; it reads as an empty string until set.
-        /// </summary>
-        public static string Calendar
-        {
-            get { return CrossSettings.Current.GetValueOrDefault(CalendarKey, CalendarDefault); }
-            set { CrossSettings.Current.AddOrUpdateValue(CalendarKey, value); }
-        }
-
-
     }
 }

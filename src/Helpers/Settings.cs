@@ -12,12 +12,11 @@ namespace MelbeRen.Helpers
     /// of your client applications. All settings are laid out the same exact way with getters
     /// and setters. 
     /// </summary>
-    public static class Settings
+    public static partial class Settings
     {
 		private const string SettingsKey = "settings_key";
 		static readonly string SettingsDefault = string.Empty;
 
-		static string UsernameKey = "Username_Key";
 		static string PasswordKey = "Password_Key";
 		static string LastServerTimeStampKey = "ServerTimestamp";
 		static string NewsNotifications = "NewsNotifications";
@@ -103,6 +102,7 @@ namespace MelbeRen.Helpers
 			App.localSettingsDB.ServerTimeStamp = string.Empty;
 			App.Database.Reset();
 			DependencyService.Get<ICredentials>().DeleteCredentials();
+			Username = string.Empty;
 		}
 
 		public static string GetUsername

@@ -1,0 +1,8 @@
+namespace MelbeRen
+{
+	public interface ILoginManager
+	{
+		void ShowRootPage();
+		void Logout();
+	}
+}
