@@ -1,0 +1,157 @@
+// The phone stand-in: sets up what a Xamarin.Forms phone platform would (services, idiom, the
+// device services, alerts, the page life cycle as a phone's renderers drive it) and starts App.
+// What a phone would show (alerts, opened addresses, badge, notifications, e-mails) is printed
+// and recorded.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using MelbeRen;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using XLabs.Ioc;
+using XLabs.Platform.Device;
+
+namespace PhoneStandIn
+{
+	public static class Phone
+	{
+		static PlatformServices services;
+		static List<Page> visible = new List<Page>();
+		static readonly HashSet<Page> hooked = new HashSet<Page>();
+
+		public static readonly List<string> Alerts = new List<string>();
+		public static readonly List<string> OpenedUris = new List<string>();
+		public static readonly List<int> Badges = new List<int>();
+		public static readonly List<string> Notifications = new List<string>();
+		public static readonly List<string> Emails = new List<string>();
+
+		/// <summary>How alerts are answered: the accept button unless set otherwise.</summary>
+		public static bool AlertAnswer = true;
+
+		public static App App { get; private set; }
+
+		/// <summary>How many times an App was started; timers end with their launch.</summary>
+		internal static int Launches { get; private set; }
+
+		public static IDisplay Display { get { return Resolver.Resolve<IDevice>().Display; } }
+
+		public static LocalizeService Localize { get { return (LocalizeService)DependencyService.Get<ILocalize>(); } }
+
+		public static string DataFolder
+		{
+			get { return Environment.GetEnvironmentVariable("MELBEREN_DATA") ?? "data"; }
+		}
+
+		public static void Start()
+		{
+			if (services != null)
+				return;
+			services = new PlatformServices();
+			Device.PlatformServices = services;
+			Device.Info = new PhoneInfo();
+			Device.SetIdiom(TargetIdiom.Phone);
+			DependencyService.Register<ISystemResourcesProvider, SystemResources>();
+			DependencyService.Register<ISQLite, SQLiteService>();
+			DependencyService.Register<ILocalize, LocalizeService>();
+			DependencyService.Register<ICredentials, CredentialsService>();
+			DependencyService.Register<IBadge, BadgeService>();
+			DependencyService.Register<ILocalNotifications, LocalNotificationsService>();
+			DependencyService.Register<IEmail, EmailService>();
+			Resolver.Register<IDevice>(new PhoneDevice());
+
+			MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (page, alert) =>
+			{
+				Record(Alerts, alert.Title + ": " + alert.Message, "alert " + alert.Title + ": " + alert.Message);
+				alert.SetResult(alert.Accept != null && AlertAnswer);
+			});
+		}
+
+		/// <summary>Creates App on the main thread and shows its pages as a phone would.</summary>
+		public static App Launch()
+		{
+			Invoke(() =>
+			{
+				visible = new List<Page>();
+				Launches++;
+				App = new App();
+				App.PropertyChanged += (sender, e) => { if (e.PropertyName == "MainPage") Refresh(); };
+				App.ModalPushed += (sender, e) => Refresh();
+				App.ModalPopped += (sender, e) => Refresh();
+				Refresh();
+			});
+			return App;
+		}
+
+		/// <summary>
+		/// The pages a phone shows: the top modal page or MainPage, then each container's current
+		/// page. Pages that leave it disappear, pages that join it appear.
+		/// </summary>
+		static void Refresh()
+		{
+			var chain = new List<Page>();
+			Page page = App.MainPage?.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
+			for (; page != null; page = (page as IPageContainer<Page>)?.CurrentPage)
+			{
+				chain.Add(page);
+				page.IsPlatformEnabled = true;
+				if (hooked.Add(page) && page is IPageContainer<Page>)
+					page.PropertyChanged += (sender, e) => { if (e.PropertyName == "CurrentPage") Refresh(); };
+			}
+			var left = visible.Except(chain).Reverse().ToList();
+			var joined = chain.Except(visible).ToList();
+			visible = chain;
+			foreach (var gone in left)
+				gone.SendDisappearing();
+			foreach (var shown in joined)
+				shown.SendAppearing();
+			if (joined.Count > 0)
+				Print("shown: " + string.Join(" > ", chain.Select(p => p.GetType().Name)));
+		}
+
+		public static IList<Page> Visible { get { return visible; } }
+
+		public static void Invoke(Action action) { services.Invoke(action); }
+
+		public static T Invoke<T>(Func<T> func)
+		{
+			T result = default(T);
+			services.Invoke(() => result = func());
+			return result;
+		}
+
+		/// <summary>Waits until the condition, checked on the main thread, holds.</summary>
+		public static bool WaitFor(Func<bool> condition, int seconds = 10)
+		{
+			var end = DateTime.Now.AddSeconds(seconds);
+			while (DateTime.Now < end)
+			{
+				if (Invoke(condition))
+					return true;
+				Thread.Sleep(50);
+			}
+			return false;
+		}
+
+		// A user's touches, as a phone's renderers pass them on.
+		public static void Click(Button button) { Invoke(() => ((IButtonController)button).SendClicked()); }
+		public static void Tap(View view) { Invoke(() => { foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(view); }); }
+		public static void Tap(Cell cell) { Invoke(() => typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null)); }
+		public static void Tap(MenuItem item) { Invoke(() => ((IMenuItemController)item).Activate()); }
+
+		internal static void Record<T>(List<T> list, T value, string text)
+		{
+			lock (list)
+				list.Add(value);
+			Print(text);
+		}
+
+		internal static void Print(string text) { Console.WriteLine("[phone] " + text); }
+
+		class SystemResources : ISystemResourcesProvider
+		{
+			public IResourceDictionary GetSystemResources() { return new ResourceDictionary(); }
+		}
+	}
+}
