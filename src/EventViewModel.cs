@@ -134,10 +134,9 @@ namespace MelbeRen
 					}
 				}
 
-				// The second OrderBy replaces the first, so months are ordered by year only and
-				// stay in first seen order within a year.
+				// Months are ordered by year, then by month within a year.
 				var orderedMonths = monthsList.Select (x => new { Name = x, Sort = DateTime.ParseExact(x, "yyyy MM", CultureInfo.CurrentCulture)})
-					.OrderBy (x => x.Sort.Month).OrderBy (x => x.Sort.Year );
+					.OrderBy (x => x.Sort.Year).ThenBy (x => x.Sort.Month);
 				var months = (from x in orderedMonths select x.Name).ToList ();
 
 				// Throws if no delegate is set, which the catch below absorbs before the month

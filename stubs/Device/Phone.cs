@@ -52,6 +52,7 @@ namespace PhoneStandIn
 			Device.PlatformServices = services;
 			Device.Info = new PhoneInfo();
 			Device.SetIdiom(TargetIdiom.Phone);
+			ExpressionSearch.Default = new PhoneExpressionSearch();
 			DependencyService.Register<ISystemResourcesProvider, SystemResources>();
 			DependencyService.Register<ISQLite, SQLiteService>();
 			DependencyService.Register<ILocalize, LocalizeService>();
@@ -59,7 +60,9 @@ namespace PhoneStandIn
 			DependencyService.Register<IBadge, BadgeService>();
 			DependencyService.Register<ILocalNotifications, LocalNotificationsService>();
 			DependencyService.Register<IEmail, EmailService>();
-			Resolver.Register<IDevice>(new PhoneDevice());
+			var device = new PhoneDevice();
+			Resolver.Register<IDevice>(device);
+			Resolver.Register<IDisplay>(device.Display);
 
 			MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (page, alert) =>
 			{

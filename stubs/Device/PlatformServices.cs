@@ -104,10 +104,22 @@ namespace PhoneStandIn
 			return new HttpClient().GetStreamAsync(uri, cancellationToken);
 		}
 
-		// Nothing here renders: views measure as empty and images are not cached.
+		// Nothing here renders: views measure as empty.
 		public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) { return new SizeRequest(Size.Zero); }
 
-		public IIsolatedStorageFile GetUserStoreForApplication() { throw new NotSupportedException("no isolated storage on the phone stand-in"); }
+		public IIsolatedStorageFile GetUserStoreForApplication() { return new Storage(); }
+
+		/// <summary>The app's private files (the image cache): a folder in the data folder.</summary>
+		class Storage : IIsolatedStorageFile
+		{
+			static string Full(string path) { return Path.Combine(Phone.DataFolder, "storage", path); }
+			public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.CompletedTask; }
+			public Task<bool> GetDirectoryExistsAsync(string path) { return Task.FromResult(Directory.Exists(Full(path))); }
+			public Task<bool> GetFileExistsAsync(string path) { return Task.FromResult(File.Exists(Full(path))); }
+			public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) { return Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(Full(path)))); }
+			public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) { return OpenFileAsync(path, mode, access, FileShare.Read); }
+			public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) { return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share)); }
+		}
 
 		public Ticker CreateTicker() { return new PhoneTicker(this); }
 

@@ -47,9 +47,12 @@ namespace MelbeRen.Tests
 			return Phone.Launch();
 		}
 
+		/// <summary>The shown page of that type, once it is shown.</summary>
 		protected static T Shown<T>() where T : Page
 		{
-			return Phone.Invoke(() => Phone.Visible.OfType<T>().FirstOrDefault());
+			T page = null;
+			Phone.WaitFor(() => (page = Phone.Visible.OfType<T>().FirstOrDefault()) != null);
+			return page;
 		}
 
 		protected static void Type(Page page, string entry, string text)
@@ -60,6 +63,22 @@ namespace MelbeRen.Tests
 		protected static void Click(Page page, string button)
 		{
 			Phone.Click(Phone.Invoke(() => page.FindByName<Button>(button)));
+		}
+
+		/// <summary>A list's rows, made as a phone's list renderer makes them.</summary>
+		protected static Cell[] Cells(ListView list)
+		{
+			return Phone.Invoke(() =>
+			{
+				var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+				return Enumerable.Range(0, items.Count).Select(i => items[i]).ToArray();
+			});
+		}
+
+		protected static T Find<T>(Cell cell) where T : View
+		{
+			return Phone.Invoke(() => ((ViewCell)cell).View.LogicalChildren.OfType<View>()
+				.SelectMany(v => new[] { v }.Concat(v.LogicalChildren.OfType<View>())).OfType<T>().First());
 		}
 
 		protected static RootPage SignIn(string username = "anna", string password = "anna123")
