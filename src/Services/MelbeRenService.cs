@@ -49,22 +49,15 @@ namespace MelbeRen.Services
 
 		public async Task<MelbeRenError> DoLogin(string username, string password)
 		{
-			try
-			{
-				var form = new Dictionary<string, string> { { "grant_type", "password" }, { "username", username }, { "password", password } };
-				var response = await client.PostAsync(Address("token"), new FormUrlEncodedContent(form)).ConfigureAwait(false);
-				string json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-				if (!response.IsSuccessStatusCode)
-					return JsonConvert.DeserializeObject<MelbeRenError>(json);
+			var form = new Dictionary<string, string> { { "grant_type", "password" }, { "username", username }, { "password", password } };
+			var response = await client.PostAsync(Address("token"), new FormUrlEncodedContent(form)).ConfigureAwait(false);
+			string json = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+			if (!response.IsSuccessStatusCode)
+				return JsonConvert.DeserializeObject<MelbeRenError>(json);
 
-				Settings.AuthToken = JsonConvert.DeserializeObject<Login>(json).access_token;
-				Profile = await Get<User>("api/user").ConfigureAwait(false);
-				return null;
-			}
-			catch (HttpRequestException e)
-			{
-				return new MelbeRenError { error_description = e.Message };
-			}
+			Settings.AuthToken = JsonConvert.DeserializeObject<Login>(json).access_token;
+			Profile = await Get<User>("api/user").ConfigureAwait(false);
+			return null;
 		}
 
 		public Task<NewsModel> GetNewsAsync(string timestamp)

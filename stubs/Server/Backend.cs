@@ -158,8 +158,6 @@ namespace MelbeRenServer
 					return new { error = Status("error", "You are already registered for this event.") };
 				if (e.registration_open != "Y" || string.CompareOrdinal(e.event_date, DateTime.Now.ToString("yyyyMMdd")) < 0)
 					return new { error = Status("error", "Registration for this event is closed.") };
-				if (string.IsNullOrEmpty(contacts))
-					return new { error = Status("error", "No one to register.") };
 				e.registrations.Add(new Registration { user = user.username, contacts = contacts, comment = comment });
 				return new { error = Status("ok", "Registered.") };
 			}

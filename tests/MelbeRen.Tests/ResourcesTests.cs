@@ -94,13 +94,20 @@ namespace MelbeRen.Tests
 			Assert.True(Phone.WaitFor(() => Days()[first].Select(b => b.Text).SequenceEqual(new[] { "07:00", "12:00", "17:00" })));
 		}
 
+		/// <summary>Opens the last day of the week shown, and the slot at that time.</summary>
+		ReservationButton OpenSlot(string time, out string day)
+		{
+			OpenResources();
+			string last = day = WeekDaysFromToday().Last();
+			Assert.True(Phone.WaitFor(() => Days().ContainsKey(last)));
+			return Slot(day, time);
+		}
+
 		[Fact]
 		public void BookingAFreeSlot()
 		{
-			OpenResources();
-			string day = WeekDaysFromToday().Last();
-			Assert.True(Phone.WaitFor(() => Days().ContainsKey(day)));
-			var button = Slot(day, "14:00");
+			string day;
+			var button = OpenSlot("14:00", out day);
 			Assert.Equal(MelbeRenColor.Blue, button.BackgroundColor);
 
 			Phone.Click(button);
@@ -122,10 +129,8 @@ namespace MelbeRen.Tests
 		[Fact]
 		public void BookingASlotTakenMeanwhileLeavesIt()
 		{
-			OpenResources();
-			string day = WeekDaysFromToday().Last();
-			Assert.True(Phone.WaitFor(() => Days().ContainsKey(day)));
-			var button = Slot(day, "13:00");
+			string day;
+			var button = OpenSlot("13:00", out day);
 			Backend.resources[0].bookings.Add(new Booking { date = day, time = "13:00", user = "bob" });
 
 			Phone.Click(button);
