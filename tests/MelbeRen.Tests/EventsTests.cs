@@ -83,7 +83,8 @@ namespace MelbeRen.Tests
 			var recent = (Event)Cells(recents.FindByName<ListView>("eventsList")).First().BindingContext;
 			Assert.Equal("Y", recent.is_recent);
 			Phone.Invoke(() => recents.FindByName<ListView>("eventsList").SelectedItem = recent);
-			Assert.Equal(recent.event_title, Phone.Invoke(() => Shown<EventDetailTabPage>().FindByName<Label>("eventDetailTitle").Text));
+			var detailTab = Shown<EventDetailTabPage>();
+			Assert.Equal(recent.event_title, Phone.Invoke(() => detailTab.FindByName<Label>("eventDetailTitle").Text));
 		}
 
 		[Fact]
@@ -109,9 +110,9 @@ namespace MelbeRen.Tests
 			var registration = Backend.events.Single(e => e.event_key == "E1").registrations.Single();
 			Assert.Equal("Anna Berg#@%Carl Adams#@%Dora Lind", registration.contacts);
 			Assert.Equal("Vegetarian lunch", registration.comment);
-			Assert.True(Phone.WaitFor(() => Listed(page).Any(e => e.event_key == "E1" && e.is_registered == "Y")));
-			var row = Cells(page.FindByName<ListView>("eventsList")).Single(c => ((Event)c.BindingContext).event_key == "E1");
-			Assert.Equal("Registered", Phone.Invoke(() => Find<RegisterButton>(row).Text));
+			// The list is fetched again; the server now says registered.
+			Assert.True(Phone.WaitFor(() => Find<RegisterButton>(Cells(page.FindByName<ListView>("eventsList"))
+				.Single(c => ((Event)c.BindingContext).event_key == "E1")).Text == "Registered"));
 		}
 
 		[Fact]

@@ -50,6 +50,7 @@ namespace MelbeRen.Tests
 		/// <summary>The shown page of that type, once it is shown.</summary>
 		protected static T Shown<T>() where T : Page
 		{
+			Assert.True(Device.IsInvokeRequired, "Shown waits, so it cannot run on the main thread");
 			T page = null;
 			Phone.WaitFor(() => (page = Phone.Visible.OfType<T>().FirstOrDefault()) != null);
 			return page;

@@ -130,15 +130,15 @@ namespace MelbeRen.Tests
 		public void BookingASlotTakenMeanwhileLeavesIt()
 		{
 			string day;
-			var button = OpenSlot("13:00", out day);
-			Backend.resources[0].bookings.Add(new Booking { date = day, time = "13:00", user = "bob" });
+			var button = OpenSlot("08:00", out day);
+			Backend.resources[0].bookings.Add(new Booking { date = day, time = "08:00", user = "bob" });
 
 			Phone.Click(button);
 
 			Assert.True(Phone.WaitFor(() => Phone.Alerts.Any(a => a.StartsWith("Reservation:"))));
 			System.Threading.Thread.Sleep(1000); // the refusal's answer comes back
 			Assert.Equal(MelbeRenColor.Green, button.BackgroundColor);
-			Assert.Equal("bob", Backend.resources[0].bookings.Single(b => b.date == day && b.time == "13:00").user);
+			Assert.Equal("bob", Backend.resources[0].bookings.Single(b => b.date == day && b.time == "08:00").user);
 		}
 	}
 }

@@ -37,7 +37,8 @@ namespace MelbeRen.Tests
 			// A tab change makes the new tab appear: the Resources tab fills its week picker.
 			Phone.Invoke(() => tabs.CurrentPage = tabs.Children[1]);
 			Assert.DoesNotContain(Phone.Invoke(() => Phone.Visible.ToList()), p => p is EventsPage);
-			Assert.Equal(10, Phone.Invoke(() => Shown<ResourcesPage>().FindByName<Picker>("weekPicker").Items.Count));
+			var resources = Shown<ResourcesPage>();
+			Assert.Equal(10, Phone.Invoke(() => resources.FindByName<Picker>("weekPicker").Items.Count));
 		}
 	}
 }

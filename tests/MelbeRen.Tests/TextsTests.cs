@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using PhoneStandIn;
 using Xamarin.Forms;
@@ -38,7 +40,7 @@ namespace MelbeRen.Tests
 		{
 			var root = SignIn();
 			var events = Tab<EventsPage>(root);
-			Assert.True(Phone.WaitFor(() => MonthNames(events).Contains("December") || MonthNames(events).Contains("January")));
+			Assert.True(Phone.WaitFor(() => MonthNames(events).Contains(DateTime.Now.ToString("MMMM", new CultureInfo("en-US")))));
 			Assert.Equal("Vision", Text(Tab<InfoPage>(root), "Button1"));
 			var settings = Show<SettingsPage>(root);
 			Assert.Equal("English", Text(settings, "currentLanguage"));
@@ -49,7 +51,7 @@ namespace MelbeRen.Tests
 			Assert.Equal("Abmelden", Text(settings, "cell_logout"));
 			Assert.Equal("de-DE", App.localSettingsDB.GetLanguage());
 			Assert.True(Phone.WaitFor(() => events.Title == "Veranstaltungen" && Text(events, "recentsHeader") == "Letzte Veranstaltungen"));
-			Assert.True(Phone.WaitFor(() => MonthNames(events).Contains("Dezember") || MonthNames(events).Contains("Januar")));
+			Assert.True(Phone.WaitFor(() => MonthNames(events).Contains(DateTime.Now.ToString("MMMM", new CultureInfo("de-DE")))));
 			Assert.Equal("Ressourcen", Phone.Invoke(() => Tab<ResourcesPage>(root).Title));
 			Assert.Equal("Leitbild", Text(Tab<InfoPage>(root), "Button1"));
 			Assert.Equal(new[] { "Veranstaltungen", "Ressourcen", "Info", "Galerie", "Einstellungen" }, Phone.Localize.TabTexts);
