@@ -110,9 +110,11 @@ namespace MelbeRen.Tests
 			var registration = Backend.events.Single(e => e.event_key == "E1").registrations.Single();
 			Assert.Equal("Anna Berg#@%Carl Adams#@%Dora Lind", registration.contacts);
 			Assert.Equal("Vegetarian lunch", registration.comment);
-			// The list is fetched again; the server now says registered.
-			Assert.True(Phone.WaitFor(() => Find<RegisterButton>(Cells(page.FindByName<ListView>("eventsList"))
-				.Single(c => ((Event)c.BindingContext).event_key == "E1")).Text == "Registered"));
+			// The list is fetched again; the server now says registered, and the button lets no tap through.
+			RegisterButton registered = null;
+			Assert.True(Phone.WaitFor(() => (registered = Find<RegisterButton>(Cells(page.FindByName<ListView>("eventsList"))
+				.Single(c => ((Event)c.BindingContext).event_key == "E1"))).Text == "Registered"));
+			Assert.False(registered.IsEnabled);
 		}
 
 		[Fact]
