@@ -21,11 +21,11 @@ namespace PhoneStandIn
 		static List<Page> visible = new List<Page>();
 		static readonly HashSet<Page> hooked = new HashSet<Page>();
 
-		public static readonly List<string> Alerts = new List<string>();
-		public static readonly List<string> OpenedUris = new List<string>();
-		public static readonly List<int> Badges = new List<int>();
-		public static readonly List<string> Notifications = new List<string>();
-		public static readonly List<string> Emails = new List<string>();
+		public static readonly Recorded<string> Alerts = new Recorded<string>();
+		public static readonly Recorded<string> OpenedUris = new Recorded<string>();
+		public static readonly Recorded<int> Badges = new Recorded<int>();
+		public static readonly Recorded<string> Notifications = new Recorded<string>();
+		public static readonly Recorded<string> Emails = new Recorded<string>();
 
 		/// <summary>How alerts are answered: the accept button unless set otherwise.</summary>
 		public static bool AlertAnswer = true;
@@ -143,10 +143,9 @@ namespace PhoneStandIn
 		public static void Tap(Cell cell) { Invoke(() => typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null)); }
 		public static void Tap(MenuItem item) { Invoke(() => ((IMenuItemController)item).Activate()); }
 
-		internal static void Record<T>(List<T> list, T value, string text)
+		internal static void Record<T>(Recorded<T> list, T value, string text)
 		{
-			lock (list)
-				list.Add(value);
+			list.Add(value);
 			Print(text);
 		}
 
@@ -156,5 +155,17 @@ namespace PhoneStandIn
 		{
 			public IResourceDictionary GetSystemResources() { return new ResourceDictionary(); }
 		}
+	}
+
+	/// <summary>What the phone showed, read from any thread while the main thread adds to it.</summary>
+	public class Recorded<T> : IEnumerable<T>
+	{
+		readonly List<T> items = new List<T>();
+
+		public int Count { get { lock (items) return items.Count; } }
+		public void Add(T item) { lock (items) items.Add(item); }
+		public void Clear() { lock (items) items.Clear(); }
+		public IEnumerator<T> GetEnumerator() { lock (items) return items.ToList().GetEnumerator(); }
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 	}
 }
