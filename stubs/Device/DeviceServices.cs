@@ -83,20 +83,20 @@ namespace PhoneStandIn
 
 	class BadgeService : IBadge
 	{
-		public void DisplayBadge(int count) { Phone.Record(Phone.Badges, count, "badge " + count); }
+		public void DisplayBadge(int count) { Phone.Badges.Add(count); }
 	}
 
 	class LocalNotificationsService : ILocalNotifications
 	{
 		public void SendLocalNotification(string title, string description, int count)
 		{
-			Phone.Record(Phone.Notifications, title + ": " + description + " (" + count + ")", "notification " + title + ": " + description + " (" + count + ")");
+			Phone.Notifications.Add(title + ": " + description + " (" + count + ")");
 		}
 	}
 
 	class EmailService : IEmail
 	{
-		public void SendEmail(string to, string subject) { Phone.Record(Phone.Emails, to + ": " + subject, "e-mail to " + to + ": " + subject); }
+		public void SendEmail(string to, string subject) { Phone.Emails.Add(to + ": " + subject); }
 	}
 
 	class PhoneDevice : IDevice, IDisplay

@@ -21,11 +21,11 @@ namespace PhoneStandIn
 		static List<Page> visible = new List<Page>();
 		static readonly HashSet<Page> hooked = new HashSet<Page>();
 
-		public static readonly Recorded<string> Alerts = new Recorded<string>();
-		public static readonly Recorded<string> OpenedUris = new Recorded<string>();
-		public static readonly Recorded<int> Badges = new Recorded<int>();
-		public static readonly Recorded<string> Notifications = new Recorded<string>();
-		public static readonly Recorded<string> Emails = new Recorded<string>();
+		public static readonly Recorded<string> Alerts = new Recorded<string>("alert");
+		public static readonly Recorded<string> OpenedUris = new Recorded<string>("open");
+		public static readonly Recorded<int> Badges = new Recorded<int>("badge");
+		public static readonly Recorded<string> Notifications = new Recorded<string>("notification");
+		public static readonly Recorded<string> Emails = new Recorded<string>("e-mail to");
 
 		/// <summary>How alerts are answered: the accept button unless set otherwise.</summary>
 		public static bool AlertAnswer = true;
@@ -66,7 +66,7 @@ namespace PhoneStandIn
 
 			MessagingCenter.Subscribe<Page, AlertArguments>(typeof(Phone), Page.AlertSignalName, (page, alert) =>
 			{
-				Record(Alerts, alert.Title + ": " + alert.Message, "alert " + alert.Title + ": " + alert.Message);
+				Alerts.Add(alert.Title + ": " + alert.Message);
 				alert.SetResult(alert.Accept != null && AlertAnswer);
 			});
 		}
@@ -143,12 +143,6 @@ namespace PhoneStandIn
 		public static void Tap(Cell cell) { Invoke(() => typeof(Cell).GetMethod("OnTapped", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cell, null)); }
 		public static void Tap(MenuItem item) { Invoke(() => ((IMenuItemController)item).Activate()); }
 
-		internal static void Record<T>(Recorded<T> list, T value, string text)
-		{
-			list.Add(value);
-			Print(text);
-		}
-
 		internal static void Print(string text) { Console.WriteLine("[phone] " + text); }
 
 		class SystemResources : ISystemResourcesProvider
@@ -157,13 +151,21 @@ namespace PhoneStandIn
 		}
 	}
 
-	/// <summary>What the phone showed, read from any thread while the main thread adds to it.</summary>
+	/// <summary>What the phone showed, printed as it is added and read from any thread.</summary>
 	public class Recorded<T> : IEnumerable<T>
 	{
 		readonly List<T> items = new List<T>();
+		readonly string label;
+
+		public Recorded(string label) { this.label = label; }
 
 		public int Count { get { lock (items) return items.Count; } }
-		public void Add(T item) { lock (items) items.Add(item); }
+		public void Add(T item)
+		{
+			lock (items)
+				items.Add(item);
+			Phone.Print(label + " " + item);
+		}
 		public void Clear() { lock (items) items.Clear(); }
 		public IEnumerator<T> GetEnumerator() { lock (items) return items.ToList().GetEnumerator(); }
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }

@@ -75,7 +75,7 @@ namespace PhoneStandIn
 
 		public Assembly[] GetAssemblies() { return AppDomain.CurrentDomain.GetAssemblies(); }
 
-		public void OpenUriAction(Uri uri) { Phone.Record(Phone.OpenedUris, uri.ToString(), "open " + uri); }
+		public void OpenUriAction(Uri uri) { Phone.OpenedUris.Add(uri.ToString()); }
 
 		public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
 		{
