@@ -37,7 +37,7 @@ namespace MelbeRen.Tests
 		{
 			string date = Phone.Invoke(() => ((MelbeRenServer.Program.Backend.events.Single(e => e.event_key == key).event_date)));
 			Phone.Tap(Months(page).Single(l => l.StyleId == date.Substring(0, 4) + " " + date.Substring(4, 2)));
-			var row = Cells(page.FindByName<ListView>("eventsList")).Single(c => ((Event)c.BindingContext).event_key == key);
+			var row = Phone.Invoke(() => Cells(page.FindByName<ListView>("eventsList")).Single(c => ((Event)c.BindingContext).event_key == key));
 			var button = Find<RegisterButton>(row);
 			Assert.Equal("Register", Phone.Invoke(() => button.Text));
 			Phone.Click(button);
@@ -80,7 +80,10 @@ namespace MelbeRen.Tests
 			Phone.Invoke(() => detail.Navigation.PopAsync());
 			Click(Shown<EventsPage>(), "recentsSeeAllButton");
 			var recents = Shown<AllRecentsPage>();
-			var recent = (Event)Cells(recents.FindByName<ListView>("eventsList")).First().BindingContext;
+			// The events page fetched again as it reappeared and may rebuild the recents under this page,
+			// so a row is read on the main thread once it holds an event.
+			Event recent = null;
+			Assert.True(Phone.WaitFor(() => (recent = Cells(recents.FindByName<ListView>("eventsList")).FirstOrDefault()?.BindingContext as Event) != null));
 			Assert.Equal("Y", recent.is_recent);
 			Phone.Invoke(() => recents.FindByName<ListView>("eventsList").SelectedItem = recent);
 			var detailTab = Shown<EventDetailTabPage>();
