@@ -1,6 +1,9 @@
 // The replacement for the MelbeRen back end's work: users and their tokens, events and
 // registrations, resources and bookings, news; loaded from a JSON data file, kept in memory.
+// Tokens are signed rather than kept, so that they stay good when the server is started again.
 using System.Globalization;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 
 namespace MelbeRenServer
@@ -80,7 +83,9 @@ namespace MelbeRenServer
 		public List<ResourceData> resources { get; set; } = new List<ResourceData>();
 		public List<NewsData> news { get; set; } = new List<NewsData>();
 
-		readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+		/// <summary>How long a token stays good (the token answer's expires_in).</summary>
+		public const int TokenSeconds = 86400;
+
 		readonly object locker = new object();
 
 		/// <summary>
@@ -115,18 +120,31 @@ namespace MelbeRenServer
 				var user = users.FirstOrDefault(u => u.username == username && u.password == password);
 				if (user == null || string.IsNullOrEmpty(username))
 					return null;
-				string token = Guid.NewGuid().ToString("N");
-				tokens[token] = username;
-				return token;
+				return Token(user, DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture));
 			}
 		}
 
+		/// <summary>
+		/// "issued.signature.username": the signature is keyed with the user's password, so only
+		/// this server (or the user) can make it, and it needs no state.
+		/// </summary>
+		static string Token(UserData user, string issued)
+		{
+			using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(user.password)))
+				return issued + "." + Convert.ToHexString(hmac.ComputeHash(Encoding.UTF8.GetBytes(issued + "." + user.username))) + "." + user.username;
+		}
+
+		/// <summary>The user of a token that this server signed within TokenSeconds, else null.</summary>
 		public UserData UserOfToken(string token)
 		{
 			lock (locker)
 			{
-				string username;
-				return token != null && tokens.TryGetValue(token, out username) ? users.First(u => u.username == username) : null;
+				var parts = (token ?? string.Empty).Split('.', 3);
+				var user = parts.Length == 3 ? users.FirstOrDefault(u => u.username == parts[2]) : null;
+				long issued;
+				if (user == null || !long.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out issued) || Token(user, parts[0]) != token)
+					return null;
+				return DateTime.UtcNow.Ticks - issued < TimeSpan.FromSeconds(TokenSeconds).Ticks ? user : null;
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace MelbeRenServer
 				string token = form["grant_type"] == "password" ? backend.SignIn(form["username"], form["password"]) : null;
 				if (token == null)
 					return Results.Json(new { error = "invalid_grant", error_description = "The user name or password is incorrect." }, statusCode: 400);
-				return Results.Json(new { access_token = token, token_type = "bearer", expires_in = 86400 });
+				return Results.Json(new { access_token = token, token_type = "bearer", expires_in = Backend.TokenSeconds });
 			});
 
 			// Every other call needs the bearer token.
