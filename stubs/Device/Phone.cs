@@ -105,12 +105,21 @@ namespace PhoneStandIn
 			var left = visible.Except(chain).Reverse().ToList();
 			var joined = chain.Except(visible).ToList();
 			visible = chain;
+			if (joined.Count > 0)
+				Print("shown: " + string.Join(" > ", chain.Select(p => p.GetType().Name)));
 			foreach (var gone in left)
 				gone.SendDisappearing();
 			foreach (var shown in joined)
 				shown.SendAppearing();
-			if (joined.Count > 0)
-				Print("shown: " + string.Join(" > ", chain.Select(p => p.GetType().Name)));
+		}
+
+		/// <summary>The app brought back to the front, as from a tapped notification: its pages disappear and appear again.</summary>
+		public static void Resume()
+		{
+			foreach (var page in visible.AsEnumerable().Reverse())
+				page.SendDisappearing();
+			visible = new List<Page>();
+			Refresh();
 		}
 
 		public static IList<Page> Visible { get { return visible; } }
