@@ -34,7 +34,8 @@ namespace MelbeRen
                     defaultSavedPreference = ci.Name;
                 }
 
-                localSettings.SetNotifications(true);  // default
+                if (localSettings.GetLanguage().Length == 0)
+                    localSettings.SetNotifications(true);  // default, on the first start only
 
                 DependencyService.Get<ILocalize>().SetDeviceLanguage(defaultSavedPreference);
                 AppResources.Culture = DependencyService.Get<ILocalize>().GetCurrentCultureInfo();

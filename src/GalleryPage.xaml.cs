@@ -35,7 +35,7 @@ namespace MelbeRen
 				    {
 					    Command = new Command(() =>
 					    {
-						    Device.OpenUri(new Uri(http + Helpers.Settings.GetUsername +colon +Helpers.Settings.GetPassword + address + url_gallery_de));
+						    Device.OpenUri(new Uri(http + url_gallery_de));
 					    })
 				    });
 			    }
@@ -46,7 +46,7 @@ namespace MelbeRen
 				    {
 					    Command = new Command(() =>
 					    {
-						    Device.OpenUri(new Uri(http + Helpers.Settings.GetUsername + colon + Helpers.Settings.GetPassword + address+ url_gallery_en));
+						    Device.OpenUri(new Uri(http + url_gallery_en));
 					    })
 				    });
 			    }

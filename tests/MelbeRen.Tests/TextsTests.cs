@@ -94,7 +94,8 @@ namespace MelbeRen.Tests
 			TapCellOf(Show<SettingsPage>(root), "cell_language");
 			Show<GalleryPage>(root);
 			Phone.Tap(Phone.Invoke(() => gallery.FindByName<Image>("galleryLink")));
-			Assert.StartsWith("http://anna:anna123@intranet.company.example/de/galerie/fotos/", Phone.OpenedUris.Last());
+			Assert.StartsWith("http://intranet.company.example/de/galerie/fotos/", Phone.OpenedUris.Last());
+			Assert.DoesNotContain(Phone.OpenedUris, uri => uri.Contains("anna123"));
 		}
 
 		[Fact]
@@ -106,6 +107,11 @@ namespace MelbeRen.Tests
 
 			TapCellOf(settings, "cell_feedback");
 			Assert.Equal(new[] { "feedback@company.example: MelbeRen Feedback" }, Phone.Emails);
+
+			// The choice outlives a restart.
+			settings = Phone.Invoke(() => ((RootPage)Restart().MainPage).tabsPage.Children.OfType<SettingsPage>().Single());
+			Assert.False(App.localSettingsDB.GetNotifications());
+			Assert.False(Phone.Invoke(() => settings.FindByName<SwitchCell>("settings_news_update").On));
 		}
 	}
 }
