@@ -27,10 +27,10 @@ namespace MelbeRen
 			eventDetailImage.Source = mEvent.image_url;
 
 
-			// If event_date is not yyyyMMdd, TryParseExact sets date to DateTime.MinValue, not
-			// now, so that date is displayed.
+			// If event_date is not yyyyMMdd, today's date is displayed.
 			DateTime date=DateTime.Now;
-			DateTime.TryParseExact (mEvent.event_date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out date);
+			if (!DateTime.TryParseExact (mEvent.event_date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
+				date = DateTime.Now;
 
 			this.eventDetailDate.Text = date.ToString("dddd, dd MMMM yyyy");
 			this.eventDetailTitle.Text = mEvent.event_title;

@@ -25,8 +25,9 @@ namespace MelbeRen
 			eventDetailImage.Source = mEvent.image_url;
 
 			DateTime dt = DateTime.Now;
-			// If event_date does not parse, dt becomes DateTime.MinValue, not today's date.
-			DateTime.TryParseExact (mEvent.event_date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out dt);
+			// If event_date does not parse, today's date is displayed.
+			if (!DateTime.TryParseExact (mEvent.event_date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out dt))
+				dt = DateTime.Now;
 			// Long form, e.g. "20240305" gives "Tuesday, 05 March 2024".
 			eventDetailDate.Text = dt.ToString("dddd, dd MMMM yyyy");
 			eventDetailTitle.Text = mEvent.event_title;

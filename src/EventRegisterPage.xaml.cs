@@ -66,9 +66,9 @@ namespace MelbeRen
             Contact _contact = eventRegisterViewModel.ContactsList.Where(
                 _contactItem => _contactItem.ContactIndex == entryLabel.Text).FirstOrDefault();
 
-            // An emptied entry leaves the stored name unchanged, so the contact keeps its last
-            // non-empty text.
-            if (!string.IsNullOrEmpty(e.NewTextValue))
+            // A row losing its contact (the list is reloaded) leaves the stored name unchanged;
+            // an entry the user empties clears it.
+            if (currentEntry.BindingContext != null)
             {
                 _contact.ContactName = e.NewTextValue;
             }
@@ -137,33 +137,41 @@ namespace MelbeRen
             string comment = comments.Text;
             string jsonResponseStr = string.Empty;
 
-            jsonResponseStr = await melberenInterface.RegisterEvent(eventObj.event_key, contactList, comment);
-
-            // The reply is expected as {"error": {"status": ..., "message": ...}}. Only status
-            // "ok" counts as success; any other status shows the server's message.
-            JObject jsonObject = JObject.Parse(jsonResponseStr);
-            var jsonError = jsonObject["error"];
-
-            var apiStatus = jsonError["status"];
-
-            if (string.Equals(apiStatus.ToString(), "ok"))
+            try
             {
-                //display the message(with comment if entered)
-                await DisplayAlert(AppResources.EventRegistration, AppResources.EventRegisteredSuccess, AppResources.OK);
+                jsonResponseStr = await melberenInterface.RegisterEvent(eventObj.event_key, contactList, comment);
 
-                //promt the event confirm page to dismiss here
-                await Navigation.PopToRootAsync(true);
+                // The reply is expected as {"error": {"status": ..., "message": ...}}. Only status
+                // "ok" counts as success; any other status shows the server's message, and a failed
+                // call or an unexpected reply shows why.
+                JObject jsonObject = JObject.Parse(jsonResponseStr);
+                var jsonError = jsonObject["error"];
 
-                //refresh the event list here and set the event as registered
-                //event will have registered status flag, pass that and set it to registered/NOT OPEN
-                eventObj.is_registered = "Y";
-                eventObj.registration_open = "N";
-                MessagingCenter.Send(this, "reload", eventObj);
+                var apiStatus = jsonError["status"];
+
+                if (string.Equals(apiStatus.ToString(), "ok"))
+                {
+                    //display the message(with comment if entered)
+                    await DisplayAlert(AppResources.EventRegistration, AppResources.EventRegisteredSuccess, AppResources.OK);
+
+                    //promt the event confirm page to dismiss here
+                    await Navigation.PopToRootAsync(true);
+
+                    //refresh the event list here and set the event as registered
+                    //event will have registered status flag, pass that and set it to registered/NOT OPEN
+                    eventObj.is_registered = "Y";
+                    eventObj.registration_open = "N";
+                    MessagingCenter.Send(this, "reload", eventObj);
+                }
+                else
+                {
+                    var apiMessage = jsonError["message"];
+                    await DisplayAlert(AppResources.EventRegistration, apiMessage.ToString(), AppResources.OK);
+                }
             }
-            else
+            catch (Exception ex)
             {
-                var apiMessage = jsonError["message"];
-                await DisplayAlert(AppResources.EventRegistration, apiMessage.ToString(), AppResources.OK);
+                await DisplayAlert(AppResources.EventRegistrationError, ex.Message, AppResources.OK);
             }
 
            

@@ -88,6 +88,7 @@ namespace MelbeRen
 				EventsList.Clear();
 				RecentsList.Clear();
 				AllRecentsList.Clear ();
+				monthsList.Clear ();
 
 				foreach (var eventObj in result.result)
 				{
@@ -143,8 +144,11 @@ namespace MelbeRen
 				// list is delivered.
 				evmDelegate.Invoke (months);		
 			} 
-			catch (Exception)
+			catch (Exception e)
 			{
+				// The page still gets the months it has, so that its refresh ends, and the user is told.
+				evmDelegate?.Invoke (monthsList.OrderBy (x => x).ToList ());
+				await Application.Current.MainPage.DisplayAlert (Globalization.AppResources.EventsTabLabel, e.Message, Globalization.AppResources.OK);
 			}
 
 			// Runs after the catch, so IsBusy is released even when the fetch or parsing fails.
@@ -153,11 +157,12 @@ namespace MelbeRen
 
 		/// <summary>
 		/// Key format "yyyy MM" is what the month sort and SelectedMonth parse; an unparsable date
-		/// yields MinValue, "0001 01".
+		/// counts as today.
 		/// </summary>
 		private string getMonthNameFromDate(string date){
 			DateTime newDate = DateTime.Now;
-			DateTime.TryParseExact (date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out newDate);
+			if (!DateTime.TryParseExact (date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out newDate))
+				newDate = DateTime.Now;
 
 			string monthName = newDate.ToString ("yyyy MM");
 
@@ -173,7 +178,8 @@ namespace MelbeRen
 
 		private int getMonthIndexFromDate(string date){
 			DateTime newDate = DateTime.Now;
-			DateTime.TryParseExact (date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out newDate);
+			if (!DateTime.TryParseExact (date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out newDate))
+				newDate = DateTime.Now;
 
 			int monthIndex = Convert.ToInt32(newDate.ToString ("MM"));
 
@@ -182,7 +188,8 @@ namespace MelbeRen
 
 		private int getYearIndexFromDate(string date){
 			DateTime newDate = DateTime.Now;
-			DateTime.TryParseExact (date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out newDate);
+			if (!DateTime.TryParseExact (date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out newDate))
+				newDate = DateTime.Now;
 
 			int yearIndex = Convert.ToInt32(newDate.ToString ("yyyy"));
 

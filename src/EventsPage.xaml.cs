@@ -135,10 +135,12 @@ namespace MelbeRen
 			populateMonths(monthList, monthButtonWidth, monthButtonHeight);
 			eventsList.IsRefreshing = false;
 			// selectedButton is set only by populateMonths when a month matches the remembered
-			// selection or the current month; if neither appears in monthList it stays unset on
-			// the first load, or keeps a label from an earlier load.
-			string styleIdStr = selectedButton.StyleId;
-			eventViewModel.SelectedMonth = styleIdStr;
+			// selection or the current month; if neither appears in monthList no month is chosen.
+			if (selectedButton != null)
+			{
+				string styleIdStr = selectedButton.StyleId;
+				eventViewModel.SelectedMonth = styleIdStr;
+			}
 
 		}
 
@@ -237,6 +239,7 @@ namespace MelbeRen
 			int i = 0;
 
 			monthsGrid.Children.Clear();
+			selectedButton = null;
 
 			foreach (string month in monthList)
 			{
@@ -313,10 +316,12 @@ namespace MelbeRen
 
 			}
 
-			// Highlighting relies on selectedButton having been set above; with no match it either
-			// has no label or points at a label already cleared from the grid.
-			selectedButton.TextColor = Color.Red;
-			selectedButton.FontAttributes = FontAttributes.Bold;
+			// With no match above, no month is highlighted.
+			if (selectedButton != null)
+			{
+				selectedButton.TextColor = Color.Red;
+				selectedButton.FontAttributes = FontAttributes.Bold;
+			}
 
 		}
 

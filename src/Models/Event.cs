@@ -31,9 +31,11 @@ namespace MelbeRen.Models
                 var currentDateTime = DateTime.Now;
 
                 var eventDateTime = currentDateTime;
-                DateTime.TryParseExact(event_date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out eventDateTime);
+                if (!DateTime.TryParseExact(event_date, "yyyyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out eventDateTime))
+                    eventDateTime = currentDateTime;
 
-                if (eventDateTime.CompareTo(currentDateTime) == -1)
+                // An event is past from the day after its date.
+                if (eventDateTime.CompareTo(currentDateTime.Date) == -1)
                 {
                     return "3";
                 }

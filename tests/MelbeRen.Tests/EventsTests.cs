@@ -98,12 +98,14 @@ namespace MelbeRen.Tests
 			var list = register.FindByName<ListView>("contactsList");
 			Assert.Equal("Anna Berg", Find<Entry>(Cells(list)[0]).Text);
 
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 4; i++)
 				Phone.Tap(register.FindByName<Label>("addContactButton"));
 			var rows = Cells(list);
 			Phone.Invoke(() => Find<Entry>(rows[1]).Text = "Carl Adams");
 			Phone.Invoke(() => Find<Entry>(rows[2]).Text = "Nobody");
 			Phone.Invoke(() => Find<Entry>(rows[3]).Text = "Dora Lind");
+			Phone.Invoke(() => Find<Entry>(rows[4]).Text = "Eve Stale");
+			Phone.Invoke(() => Find<Entry>(rows[4]).Text = "");
 			Phone.Click(Find<DeleteButton>(rows[2]));
 			Phone.Invoke(() => register.FindByName<Editor>("comments").Text = "Vegetarian lunch");
 			Click(register, "eventRegisterButton");
@@ -139,6 +141,30 @@ namespace MelbeRen.Tests
 			Click(Shown<EventRegisterPage>(), "eventRegisterButton");
 			Assert.True(Phone.WaitFor(() => Phone.Alerts.Contains("Registration: Registration for this event is closed.")));
 			Assert.NotNull(Shown<EventRegisterPage>());
+
+			// Out of the back end's reach, the failure is shown.
+			Offline(true);
+			Click(Shown<EventRegisterPage>(), "eventRegisterButton");
+			Assert.True(Phone.WaitFor(() => Phone.Alerts.Count(a => a.StartsWith("Registration failed: ")) == 2));
+		}
+
+		[Fact]
+		public void RefreshEndsWithoutTheCurrentMonthAndWhenTheFetchFails()
+		{
+			Backend.events.RemoveAll(e => e.event_date.StartsWith(DateTime.Now.ToString("yyyyMM")));
+			var page = OpenEvents();
+			var list = page.FindByName<ListView>("eventsList");
+			Assert.DoesNotContain(Months(page), l => l.TextColor == Color.Red);
+			Phone.Invoke(() => ((IListViewController)list).SendRefreshing());
+			Assert.True(Phone.WaitFor(() => !list.IsRefreshing));
+
+			// Out of the back end's reach, the months stay and the user is told.
+			var months = Months(page).Select(l => l.StyleId).ToArray();
+			Offline(true);
+			Phone.Invoke(() => ((IListViewController)list).SendRefreshing());
+			Assert.True(Phone.WaitFor(() => !list.IsRefreshing));
+			Assert.Contains(Phone.Alerts, a => a.StartsWith("Events: "));
+			Assert.Equal(months, Months(page).Select(l => l.StyleId));
 		}
 	}
 }

@@ -47,6 +47,12 @@ namespace MelbeRen.Tests
 			return Phone.Launch();
 		}
 
+		/// <summary>Cuts the phone off from the back end, or joins it again.</summary>
+		protected void Offline(bool offline)
+		{
+			Environment.SetEnvironmentVariable("MELBEREN_SERVER", offline ? "http://127.0.0.1:1/" : server.Urls.First() + "/");
+		}
+
 		/// <summary>The shown page of that type, once it is shown.</summary>
 		protected static T Shown<T>() where T : Page
 		{
