@@ -46,12 +46,14 @@ namespace MelbeRen
 		}
 
 		/// <summary>
-		/// Columns and children are only ever added, so if the same cell is bound again the new
-		/// buttons are appended after the old ones.
+		/// The row is built anew, so if the same cell is bound again, or its slots were set
+		/// before, it holds each slot once.
 		/// </summary>
 		protected override void OnBindingContextChanged ()
 		{
 			base.OnBindingContextChanged ();
+			grid.Children.Clear ();
+			grid.ColumnDefinitions.Clear ();
 
 			var slots = (List<MelbeRenSlot>)GetValue(SlotsProperty);
 			var column = 0;
@@ -130,14 +132,15 @@ namespace MelbeRen
 				var slots = value;
 				var column = 0;
 
-				// Only phones build buttons here, and these are plain Buttons, not
-				// ReservationButtons.
+				// Only phones build buttons here, each carrying its slot as the tap handler expects.
 				if (Device.Idiom == TargetIdiom.Phone) {
-			
+					grid.Children.Clear ();
+					grid.ColumnDefinitions.Clear ();
 
 					for (int i = 0; i <slots.Count;i++){
 						grid.ColumnDefinitions.Add (new ColumnDefinition () { Width = new GridLength (1, GridUnitType.Star) });
-						Button button = new Button();
+						ReservationButton button = new ReservationButton();
+						button.slot = slots [i];
 						button.Text = slots [i]. time;
 						button.TextColor = Color.Black;
 						// monthButtonWidth is never assigned, so this is always 0.

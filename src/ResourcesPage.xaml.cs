@@ -152,18 +152,26 @@ namespace MelbeRen
 			{
 
 				activityIndicator.IsVisible = true;
-				ResourceList resourceList = await melberenInterface.ReserveResource(reservationButton.slot.resourceKey,
-				                                                                reservationButton.slot.date,
-				                                                                reservationButton.slot.time,
-				                                                                reservationButton.slot.type);
+				try
+				{
+					ResourceList resourceList = await melberenInterface.ReserveResource(reservationButton.slot.resourceKey,
+					                                                                reservationButton.slot.date,
+					                                                                reservationButton.slot.time,
+					                                                                reservationButton.slot.type);
 
-				// Only an "ok" status marks the slot as booked and stops further taps on it; on
-				// any other status the button is left tappable and no message is shown.
-				if(string.Equals(resourceList.error.status, "ok")){
-					reservationButton.BackgroundColor = MelbeRenColor.Yellow;
-                    // Removing the handler keeps a booked slot from opening the confirmation
-                    // dialog again.
-                    reservationButton.Clicked -= resourceViewModel.DidClickReservation;
+					// Only an "ok" status marks the slot as booked and stops further taps on it; on
+					// any other status the button is left tappable and no message is shown. A failed
+					// call or an unexpected reply shows why.
+					if(string.Equals(resourceList.error.status, "ok")){
+						reservationButton.BackgroundColor = MelbeRenColor.Yellow;
+	                    // Removing the handler keeps a booked slot from opening the confirmation
+	                    // dialog again.
+	                    reservationButton.Clicked -= resourceViewModel.DidClickReservation;
+					}
+				}
+				catch (Exception ex)
+				{
+					await DisplayAlert(AppResources.Reservation, ex.Message, AppResources.OK);
 				}
 
 				activityIndicator.IsVisible = false;
@@ -304,12 +312,15 @@ namespace MelbeRen
 					}, index++, 0);
 				}
 			}
-            // Assumes the loop above found a button whose index equals
-            // selectedResourceButtonIndex; if that index is past the last resource (the list
-            // shrank after a refresh) or the result is empty, selectedResourceButton keeps its old
-            // value or stays null.
-            selectedResourceButton.TextColor = Color.Red;
-            selectedResourceButton.FontAttributes = FontAttributes.Bold;
+            // The loop above selects the button whose index equals selectedResourceButtonIndex; if
+            // that index is past the last resource (the list shrank after a refresh)
+            // selectedResourceButton keeps its old value, and with an empty first result nothing
+            // is selected.
+            if (selectedResourceButton != null)
+            {
+                selectedResourceButton.TextColor = Color.Red;
+                selectedResourceButton.FontAttributes = FontAttributes.Bold;
+            }
 			activityIndicator.IsVisible = false;
 
             // Ends the pull-to-refresh spinner that ResourcesRefresh started.
@@ -331,10 +342,11 @@ namespace MelbeRen
             Task.Factory.StartNew(async () =>
             {
 
-                reservationStatusResponse = await melberenInterface.GetReservationStatus(resourceKey, fromDate, toDate);
+                var response = await melberenInterface.GetReservationStatus(resourceKey, fromDate, toDate);
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    reservationStatusResponse = response;
                     RefreshResourcesList(resourceKey, resourceName);
                 });
 

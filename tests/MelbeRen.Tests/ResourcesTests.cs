@@ -26,12 +26,17 @@ namespace MelbeRen.Tests
 		/// <summary>Signs in and opens the Resources tab on the chosen week.</summary>
 		ResourcesPage OpenResources()
 		{
-			var root = SignIn();
-			Phone.Invoke(() => root.tabsPage.CurrentPage = root.tabsPage.Children[1]);
-			page = Shown<ResourcesPage>();
+			ShowResourcesTab();
 			Assert.True(Phone.WaitFor(() => Phone.Invoke(() => page.FindByName<Grid>("resourcesGrid").Children.OfType<PaddedLabel>().Count()) == 3));
 			Phone.Invoke(() => page.FindByName<Picker>("weekPicker").SelectedIndex = week);
 			return page;
+		}
+
+		void ShowResourcesTab()
+		{
+			var root = SignIn();
+			Phone.Invoke(() => root.tabsPage.CurrentPage = root.tabsPage.Children[1]);
+			page = Shown<ResourcesPage>();
 		}
 
 		/// <summary>The slot buttons of each day shown, by day (yyyyMMdd).</summary>
@@ -139,6 +144,40 @@ namespace MelbeRen.Tests
 			System.Threading.Thread.Sleep(1000); // the refusal's answer comes back
 			Assert.Equal(MelbeRenColor.Green, button.BackgroundColor);
 			Assert.Equal("bob", Backend.resources[0].bookings.Single(b => b.date == day && b.time == "08:00").user);
+
+			// Out of the back end's reach, booking shows why and leaves the slot.
+			Offline(true);
+			int alerts = Phone.Alerts.Count;
+			var free = Slot(day, "14:00");
+			Phone.Click(free);
+			Assert.True(Phone.WaitFor(() => Phone.Alerts.Count == alerts + 2));
+			Assert.StartsWith("Reservation: ", Phone.Alerts.Last());
+			Assert.Equal(MelbeRenColor.Blue, free.BackgroundColor);
+		}
+
+		[Fact]
+		public void NoResourcesEndsTheLoading()
+		{
+			Backend.resources.Clear();
+			ShowResourcesTab();
+			Assert.True(Phone.WaitFor(() => !page.FindByName<RelativeLayout>("resourcesLayout").Children.OfType<ActivityIndicator>().Single().IsVisible));
+		}
+
+		[Fact]
+		public void SlotsSetInCodeGiveOneTappableButtonEach()
+		{
+			ReservationButton tapped = null;
+			var model = new ResourceViewModel { reservationDelegate = sender => tapped = (ReservationButton)sender };
+			var slots = new List<MelbeRenSlot> { new MelbeRenSlot(false) { time = "08:00" }, new MelbeRenSlot(false) { time = "09:00" } };
+			var cell = Phone.Invoke(() => new ReservationCell(model) { Slots = slots });
+			Func<List<Button>> buttons = () => Phone.Invoke(() => ((Grid)((StackLayout)cell.View).Children[0]).Children.OfType<Button>().ToList());
+
+			Phone.Click(buttons()[1]);
+			Assert.Same(slots[1], tapped.slot);
+
+			// Bound afterwards, the row still holds each slot once.
+			Phone.Invoke(() => cell.BindingContext = slots);
+			Assert.Equal(new[] { "08:00", "09:00" }, buttons().Select(b => b.Text));
 		}
 	}
 }
