@@ -63,6 +63,7 @@ namespace MelbeRen
             if (string.IsNullOrEmpty(Helpers.Settings.Notifications))
                 Helpers.Settings.Notifications = "1";
 
+            MessagingCenter.Unsubscribe<SettingsPage>(this, "reload");
             MessagingCenter.Subscribe<SettingsPage>(this, "reload", (sender) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -117,57 +118,64 @@ namespace MelbeRen
         public void fetchNews(double seconds)
         {
             // The timer callback returns false, so it fires only once; starttimer schedules the
-            // next poll after each run, and polls never overlap.
+            // next poll after each run, failed or not, and polls never overlap.
             Device.StartTimer(TimeSpan.FromSeconds(seconds), () =>
             {
                 Task.Factory.StartNew(async () =>
                 {
-                    string timestamp = App.localSettingsDB.ServerTimeStamp;
-
-                    this.newsList = await this.melberenInterface.GetNewsAsync(timestamp);
-
-                    string newsLastUpdated = this.newsList.serverTimestamp.lastUpdate;
-
-                    DateTime timestampDateTime = DateTime.Now;
-                    if (String.IsNullOrEmpty(timestamp) && timestamp != null)
-                        DateTime.TryParseExact(timestamp, "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out timestampDateTime);
-
-                    DateTime newsLastUpdatedDateTime = DateTime.Now;
-                    DateTime.TryParseExact(newsLastUpdated, "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out newsLastUpdatedDateTime);
-
-                    // The stored timestamp advances only when the server returned items, so the
-                    // next request asks again from the last real update.
-                    if (this.newsList.result.Count() > 0)
-                        App.localSettingsDB.ServerTimeStamp = newsLastUpdated;
-
-                    bool dbUpdateCheck = false;
-
-                    foreach (var item in this.newsList.result)
+                    try
                     {
-                        App.Database.SaveItem(item);
-                        dbUpdateCheck = true;
+                        string timestamp = App.localSettingsDB.ServerTimeStamp;
+
+                        this.newsList = await this.melberenInterface.GetNewsAsync(timestamp);
+
+                        string newsLastUpdated = this.newsList.serverTimestamp.lastUpdate;
+
+                        DateTime timestampDateTime = DateTime.Now;
+                        if (String.IsNullOrEmpty(timestamp) && timestamp != null)
+                            DateTime.TryParseExact(timestamp, "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out timestampDateTime);
+
+                        DateTime newsLastUpdatedDateTime = DateTime.Now;
+                        DateTime.TryParseExact(newsLastUpdated, "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out newsLastUpdatedDateTime);
+
+                        // The stored timestamp advances only when the server returned items, so the
+                        // next request asks again from the last real update.
+                        if (this.newsList.result.Count() > 0)
+                            App.localSettingsDB.ServerTimeStamp = newsLastUpdated;
+
+                        bool dbUpdateCheck = false;
+
+                        foreach (var item in this.newsList.result)
+                        {
+                            App.Database.SaveItem(item);
+                            dbUpdateCheck = true;
+                        }
+
+                        if (App.Database.GetItemsNotRead().Count() > 0)
+                        {
+                            // This task runs off the UI thread, so toolbar changes are marshalled to
+                            // the main thread.
+                            Device.BeginInvokeOnMainThread(this.updateToolbarItem);
+                            try
+                            {
+                                DependencyService.Get<IBadge>().DisplayBadge(App.Database.GetItemsNotRead().Count());
+                            }
+                            catch (Exception)
+                            {
+                            }
+                        }
+
+                        // A local notification is sent only when this poll saved new items and
+                        // notifications are enabled.
+                        if (dbUpdateCheck && App.localSettingsDB.GetNotifications())
+                            DependencyService.Get<ILocalNotifications>().SendLocalNotification(this.newsTitle, this.newsDescription, App.Database.GetItemsNotRead().Count());
+                    }
+                    catch (Exception)
+                    {
                     }
 
-                    if (App.Database.GetItemsNotRead().Count() > 0)
-                    {
-                        // This task runs off the UI thread, so toolbar changes are marshalled to
-                        // the main thread.
-                        Device.BeginInvokeOnMainThread(this.updateToolbarItem);
-                        try
-                        {
-                            DependencyService.Get<IBadge>().DisplayBadge(App.Database.GetItemsNotRead().Count());
-                        }
-                        catch (Exception)
-                        {
-                        }
-                    }
-
+                    // The next poll is scheduled whether or not this one got through.
                     Device.BeginInvokeOnMainThread(this.starttimer);
-
-                    // A local notification is sent only when this poll saved new items and
-                    // notifications are enabled.
-                    if (dbUpdateCheck && App.localSettingsDB.GetNotifications())
-                        DependencyService.Get<ILocalNotifications>().SendLocalNotification(this.newsTitle, this.newsDescription, App.Database.GetItemsNotRead().Count());
                 });
                 return false;
             });

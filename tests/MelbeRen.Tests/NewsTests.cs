@@ -45,6 +45,17 @@ namespace MelbeRen.Tests
 		}
 
 		[Fact]
+		public void PollingGoesOnAfterAFailedPoll()
+		{
+			SignIn();
+			Offline(true);
+			System.Threading.Thread.Sleep(8000); // the first poll, 5 seconds after sign-in, fails
+			Assert.Empty(App.Database.GetItems());
+			Offline(false);
+			Assert.True(Phone.WaitFor(() => App.Database.GetItems().Count() == Backend.news.Count, 40));
+		}
+
+		[Fact]
 		public void NewsPageListsNewestFirstDropsOldOnesAndMarksRead()
 		{
 			var root = SignInAndPoll();
