@@ -521,9 +521,7 @@ namespace MelbeRen
             });
 
             var indoorTitle5 = new Label { Text = "\n\n" + AppResources.indoorTitle5, TextColor = redColor, FontSize = titleFontSize };
-            // The caption and the Uri here come from different key families: the caption from
-            // indoorText4Pt1, the Uri from indoorText5Pt1Uri.
-            var indoorText5Link1 = new Label { Text = AppResources.indoorText4Pt1, TextColor = blueColor };
+            var indoorText5Link1 = new Label { Text = AppResources.indoorText5Pt1, TextColor = blueColor };
             indoorText5Link1.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(() =>

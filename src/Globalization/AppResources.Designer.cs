@@ -1587,6 +1587,15 @@ namespace MelbeRen.Globalization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Prices.
+        /// </summary>
+        public static string indoorText5Pt1 {
+            get {
+                return ResourceManager.GetString("indoorText5Pt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to http://intranet.company.example/en/canteen/prices/.
         /// </summary>
         public static string indoorText5Pt1Uri {

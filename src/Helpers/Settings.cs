@@ -32,8 +32,8 @@ namespace MelbeRen.Helpers
 
 		#region Setting Constants
 
-		static string authToken = string.Empty;
-		static string authLoginToken = string.Empty;
+		static string authToken = "auth_token_key";
+		static string authLoginToken = "auth_login_token_key";
 
 
         #endregion
