@@ -261,7 +261,7 @@ namespace MelbeRen
 				// and compared with selectedMonth and the current month.
 				string monthStr = currDate.ToString("yyyy MM");
 
-				string monthLabel = MelbeRenCulture.GetLocalizationFoMonth(monthStr);
+				string monthLabel = MelbeRenCulture.GetLocalizationForMonth(monthStr);
 
 				string yearDisplayAppenderLabel = string.Empty;
 

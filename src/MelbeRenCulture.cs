@@ -18,7 +18,7 @@ namespace MelbeRen
 		/// The month of a "yyyy MM" key, named in the app's language, e.g. "2024 03" gives "March"
 		/// or "März".
 		/// </summary>
-		public static string GetLocalizationFoMonth(string month)
+		public static string GetLocalizationForMonth(string month)
 		{
 			DateTime date = DateTime.ParseExact(month, "yyyy MM", CultureInfo.InvariantCulture);
 			return date.ToString("MMMM", AppResources.Culture ?? CultureInfo.CurrentCulture);

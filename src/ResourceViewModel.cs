@@ -29,7 +29,7 @@ namespace MelbeRen
 			//clear old data for reload
 			Reservations.Clear();
 
-			var reservaionStatus = reservationStatusResponse.result;
+			var reservationStatus = reservationStatusResponse.result;
 
 			var maxSlotsPerRow = 0;
 			if (Xamarin.Forms.Device.Idiom == Xamarin.Forms.TargetIdiom.Phone)
@@ -39,7 +39,7 @@ namespace MelbeRen
 
 			// Each day with a parseable date before today is skipped; an unparseable date leaves
 			// DateTime.MinValue, so it is skipped as well.
-			foreach (var item in reservaionStatus)
+			foreach (var item in reservationStatus)
 			{
 					//Build a date
 				System.DateTime reservationDate;

@@ -6,8 +6,8 @@ namespace MelbeRen
 	/// <summary>
 	/// Has an empty constructor and no members.
 	/// </summary>
-	public class ImageDataase{
-		public ImageDataase(){
+	public class ImageDatabase{
+		public ImageDatabase(){
 
 		}
 	}
