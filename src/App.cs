@@ -146,15 +146,13 @@ namespace MelbeRen
 
         public void ShowRootPage()
         {
-            var rootpage = new RootPage();
-            MainPage = rootpage;
+            MainPage = new RootPage();
         }
 
         public void Logout()
         {
             Properties["IsLoggedIn"] = false;
-            var rootpage = new LoginPage();
-            MainPage = rootpage;
+            MainPage = new LoginPage();
         }
 
         public void EventButtonClicked(string event_key)

@@ -15,12 +15,12 @@ namespace MelbeRen
 			InitializeComponent();
 
 			mEvent = eventObj;
-			var device = Resolver.Resolve<IDisplay>();
+			var display = Resolver.Resolve<IDisplay>();
 
-			// Device sizes are divided by Scale to turn pixels into layout units, then the image
+			// Display sizes are divided by Scale to turn pixels into layout units, then the image
 			// takes a quarter of the height and a third of the width.
-			eventDetailImage.HeightRequest = device.Height / (device.Scale * 4);
-			eventDetailImage.WidthRequest = device.Width / (device.Scale * 3);
+			eventDetailImage.HeightRequest = display.Height / (display.Scale * 4);
+			eventDetailImage.WidthRequest = display.Width / (display.Scale * 3);
 
 			eventDetailImage.Source = mEvent.image_url;
 

@@ -29,11 +29,10 @@ namespace MelbeRen
                 // shown.
                 DateTime.TryParseExact(this.Text, "yyyyMMddHHmmss", CultureInfo.CurrentCulture, DateTimeStyles.None, out dateTime);
 
-                DateTime anotherDate = System.DateTime.Now;
-                string d1 = anotherDate.ToString("yyyy");
-                string d2 = dateTime.ToString("yyyy");
+                string currentYear = DateTime.Now.ToString("yyyy");
+                string newsYear = dateTime.ToString("yyyy");
                 string dateString = string.Empty;
-                if (!d1.Equals(d2))
+                if (!currentYear.Equals(newsYear))
                 {
                     dateString = dateTime.ToString("dddd, dd MMM, yyyy");
                 }

@@ -40,7 +40,7 @@ namespace MelbeRen
 			this.Padding = new Thickness(0, Device.OnPlatform<int>(20, 0, 0), 0, 0);
 
 			resourceViewModel = new ResourceViewModel();
-			resourceViewModel.reservationDelegate = rmDelegateHandler;
+			resourceViewModel.reservationDelegate = reservationDelegateHandler;
 
 			reservationsList.ItemsSource = resourceViewModel.Reservations;
 			reservationsList.ItemTemplate = new DataTemplate(() =>
@@ -123,7 +123,7 @@ namespace MelbeRen
 			fetchResources(0);
 		}
 
-		public async void rmDelegateHandler(object sender)
+		public async void reservationDelegateHandler(object sender)
 		{
 			ReservationButton reservationButton = (ReservationButton)sender;
 			DateTime date = DateTime.Now;
@@ -451,9 +451,9 @@ namespace MelbeRen
 
 		private void Handle_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			Picker pi = (Picker)sender;
+			Picker picker = (Picker)sender;
 
-			var index = pi.SelectedIndex;
+			var index = picker.SelectedIndex;
 
 			DateTime today = DateTime.Now;
 			today = DateTime.Now.AddDays(index * 7);
