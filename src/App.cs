@@ -122,7 +122,7 @@ namespace MelbeRen
         {
             var rootPage = (RootPage)MainPage;
             var rootPageTabs = rootPage.tabsPage;
-            switch (((TabsPage)rootPageTabs).selectedTabIndex)
+            switch (rootPageTabs.selectedTabIndex)
             {
                 case TabsPage.TabIndex.TabIndexEvents:
                 case TabsPage.TabIndex.TabIndexResources:
@@ -131,11 +131,9 @@ namespace MelbeRen
                     break;
                 
                 case TabsPage.TabIndex.TabIndexGallery:
-                    var galleryTab = (GalleryPage)rootPageTabs.CurrentPage;
                     break;
                 
                 case TabsPage.TabIndex.TabIndexInfo:
-                    var infoTab = (InfoPage)rootPageTabs.CurrentPage;
                     break;
             }
 

@@ -34,8 +34,6 @@ namespace MelbeRen
 		{
 			InitializeComponent();
 
-			var display = Resolver.Resolve<IDisplay>();
-
 			if (Device.OS.Equals(TargetPlatform.Android))
 			{
 				monthsScrollView.Padding = 0;
@@ -138,8 +136,7 @@ namespace MelbeRen
 			// selection or the current month; if neither appears in monthList no month is chosen.
 			if (selectedButton != null)
 			{
-				string styleIdStr = selectedButton.StyleId;
-				eventViewModel.SelectedMonth = styleIdStr;
+				eventViewModel.SelectedMonth = selectedButton.StyleId;
 			}
 
 		}
@@ -304,8 +301,7 @@ namespace MelbeRen
 				}
 				else
 				{
-					DateTime now = DateTime.Now;
-					string currentMonth = now.ToString("yyyy MM");
+					string currentMonth = DateTime.Now.ToString("yyyy MM");
 
 					if (currentMonth.Equals(monthStr))
 					{
@@ -337,10 +333,6 @@ namespace MelbeRen
 
 			string monthStyleIdStr = label.StyleId;
 
-			// ParseExact throws if StyleId is not in "yyyy MM" form; StyleId is always set from
-			// the normalised key above.
-			int monthSelected = DateTime.ParseExact(monthStyleIdStr, "yyyy MM", CultureInfo.CurrentCulture).Month;
-
 			eventViewModel.SelectedMonth = monthStyleIdStr;
 
 			selectedButton = label;
@@ -358,7 +350,6 @@ namespace MelbeRen
 				return;
 			}
 			Event eventObj = (Event)eventsList.SelectedItem;
-			int index = eventViewModel.EventsList.IndexOf(eventObj);
 
 			displayDetailForEvent(eventObj, false);
 

@@ -7,8 +7,6 @@ namespace MelbeRen
     public partial class GalleryPage : ContentPage
     {
 	    const string http = "http://";
-	    const string colon = ":";
-		const string address = "@";
 	    const string url_gallery_en = "intranet.company.example/en/gallery/pictures/?tx_yag_pi1%5Bc402%5D%5BgalleryUid%5D=20&tx_yag_pi1%5Baction%5D=index&tx_yag_pi1%5Bcontroller%5D=Gallery&cHash=4d874c32edb047decd220e6ee89d592d";
 	    const string url_gallery_de = "intranet.company.example/de/galerie/fotos/?tx_yag_pi1%5Bc402%5D%5BgalleryUid%5D=20&tx_yag_pi1%5Baction%5D=index&tx_yag_pi1%5Bcontroller%5D=Gallery&cHash=4d874c32edb047decd220e6ee89d592d";
 
@@ -61,7 +59,6 @@ namespace MelbeRen
 				    {
 					    Command = new Command(() =>
 					    {
-						    var test =http + Helpers.Settings.GetUsername + colon + Helpers.Settings.GetPassword + address + url_gallery_de;
 							Device.OpenUri(new Uri(http + url_gallery_de));
 					    })
 				    });
@@ -75,8 +72,6 @@ namespace MelbeRen
 					    {
 							try
 							{
-							var test = http + Helpers.Settings.GetUsername + colon + Helpers.Settings.GetPassword + address + url_gallery_en;
-							var test2 =new Uri(http + url_gallery_en);
 						Device.OpenUri(new Uri(http + url_gallery_en));
 							}
 							catch(Exception){ }

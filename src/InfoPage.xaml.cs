@@ -54,8 +54,6 @@ namespace MelbeRen
             Button3.GestureRecognizers.Add(tapGestureRecognizer);
             Button5.GestureRecognizers.Add(tapGestureRecognizer);
 
-            // The resolved IDisplay is held only in this local variable.
-            IDisplay display = Resolver.Resolve<IDisplay>();
             // The tab strip is given a fixed height of 40 on tablets and 70 on other idioms.
             if (Device.Idiom == TargetIdiom.Tablet)
             {

@@ -33,7 +33,7 @@ namespace MelbeRen
             lock (locker)
             {
                 // ToList runs the query while the lock is still held.
-                return database.Table<News>().Select(i => i).ToList();
+                return database.Table<News>().ToList();
             }
         }
         public IEnumerable<News> GetItemsNotRead()

@@ -42,7 +42,6 @@ namespace MelbeRen
 		public static readonly BindableProperty SlotsProperty = BindableProperty.Create("Slots", typeof(List<MelbeRenSlot>), typeof(ReservationCell), null, BindingMode.TwoWay, propertyChanged:HandlePropertyChanged);
 		static void HandlePropertyChanged(BindableObject bindable, object oldValue, object newValue)
 		{
-			var playerStatsCell = (ReservationCell)bindable;
 		}
 
 		/// <summary>
@@ -150,11 +149,10 @@ namespace MelbeRen
 						button.StyleId = slots [i].time;
 						button.BorderRadius = 0;
 						button.BackgroundColor = Color.White;
-						Button rButton = button;
 
-						rButton.Clicked += resourceViewModel.DidClickReservation;
+						button.Clicked += resourceViewModel.DidClickReservation;
 
-						grid.Children.Add (rButton, column++, 0);
+						grid.Children.Add (button, column++, 0);
 					}
 				} else {
 				
@@ -165,7 +163,6 @@ namespace MelbeRen
 
 
 		public void SlotClicked(object sender, EventArgs args) {
-			var button = (ReservationButton)sender;
 		}
 
 	}

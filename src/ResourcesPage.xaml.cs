@@ -78,7 +78,6 @@ namespace MelbeRen
 			});
 
 
-            var displayService = Resolver.Resolve<IDisplay>();
 			if (Xamarin.Forms.Device.Idiom == TargetIdiom.Phone)
 			{
 				resourcesScrollView.HeightRequest = 40;
@@ -384,8 +383,7 @@ namespace MelbeRen
 			var index = weekPicker.SelectedIndex;
             selectedResourceButtonIndex = selectedResourceButton.index;
 
-            DateTime today = DateTime.Now;
-            today = DateTime.Now.AddDays(index * 7);
+            DateTime today = DateTime.Now.AddDays(index * 7);
 
             // Monday of the chosen week: DayOfWeek counts Sunday as 0, so Wednesday (3) gives -3+1
             // = -2 days. On a Sunday this yields the next day, so Sunday is treated as the start
@@ -405,21 +403,14 @@ namespace MelbeRen
 		{
 
 			weekPicker.Items.Clear();
-			DateTime today = DateTime.Now;
 
 			for (int i = 0; i < 10; i++)
 			{
-				today = DateTime.Now.AddDays(i * 7);
+				DateTime today = DateTime.Now.AddDays(i * 7);
 
 				CultureInfo cultureInfo = CultureInfo.CurrentCulture;
-				Calendar cal = DateTimeFormatInfo.CurrentInfo.Calendar;
 
 				var weekOfTheYear = cultureInfo.Calendar.GetWeekOfYear(today, CalendarWeekRule.FirstDay, DayOfWeek.Monday);
-
-				// Early January can still belong to the last week of the previous year; only week
-				// 52 is mapped back, so a January date in week 53 keeps the current year. This
-				// year is not used in the label below.
-				int year = (52 == weekOfTheYear && 1 == today.Month) ? today.Year - 1 : today.Year; ;
 
 				DateTime startDay = today.AddDays(-(int)today.DayOfWeek + 1);
 				DateTime endDay = today.AddDays(-(int)today.DayOfWeek + 5);
@@ -455,8 +446,7 @@ namespace MelbeRen
 
 			var index = picker.SelectedIndex;
 
-			DateTime today = DateTime.Now;
-			today = DateTime.Now.AddDays(index * 7);
+			DateTime today = DateTime.Now.AddDays(index * 7);
 
 			DateTime startDay = today.AddDays(-(int)today.DayOfWeek + 1);
 			DateTime endDay = today.AddDays(-(int)today.DayOfWeek + 5);
