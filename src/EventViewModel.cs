@@ -109,14 +109,14 @@ namespace MelbeRen
 					// Inserting at the front reverses the service order within each month.
 					eventsInMonth.Insert(0,eventObj);
 
-					var yearDateObj = monthName.Substring (0, 4);
+					var eventYear = monthName.Substring (0, 4);
 
 
 					// A selected month key has the form "yyyy MM"; characters 5 to 6 are the month
 					// and 0 to 3 the year, e.g. "2016 03" gives 3 and "2016".
 					if (!string.IsNullOrWhiteSpace (selectedMonth) && (monthIndex == Convert.ToInt32 (selectedMonth.Substring (5, 2)))) {
-						var selectedMonthObj = selectedMonth.Substring (0, 4);
-						if (yearDateObj.Equals (selectedMonthObj)) {
+						var selectedYear = selectedMonth.Substring (0, 4);
+						if (eventYear.Equals (selectedYear)) {
 							EventsList.Insert (0, eventObj);
 						}
 					} else if (string.IsNullOrWhiteSpace (selectedMonth) && currentMonth == getMonthIndexFromDate (eventObj.event_date)) {			
