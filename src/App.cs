@@ -127,13 +127,9 @@ namespace MelbeRen
                 case TabsPage.TabIndex.TabIndexEvents:
                 case TabsPage.TabIndex.TabIndexResources:
                 case TabsPage.TabIndex.TabIndexSettings:
-                    // do nothing
-                    break;
-                
                 case TabsPage.TabIndex.TabIndexGallery:
-                    break;
-                
                 case TabsPage.TabIndex.TabIndexInfo:
+                    // do nothing
                     break;
             }
 
